@@ -62,7 +62,6 @@ namespace CodeAnalysis
             String path;
             Boolean subdirs;
             Boolean typeAnalysis, xmlOutput;
-            List<string> files;
 
             // Without arguments there is no path, so the tool stops before any parsing.
             if (args.Length == 0)
@@ -81,7 +80,6 @@ namespace CodeAnalysis
             subdirs = false;
             typeAnalysis = false;
             xmlOutput = false;
-            files = new List<string>();
 
             ParseCommandLine commandParser = new ParseCommandLine();
             Analyzer analyzer = new Analyzer();
