@@ -23,10 +23,7 @@ namespace CodeAnalysis
                     if (item.StartsWith("/"))
                         options.Add(item);
                     else
-                    {
-                        if (!item.StartsWith("/"))
-                            patterns.Add(item);
-                    }
+                        patterns.Add(item);
                 }
             }
         }
