@@ -17,7 +17,7 @@ namespace CodeAnalysis
      */  
     public class Display
     {
-        public void displayTypes(List<Elem> elem, bool typeAnal)
+        public void displayTypes(List<Elem> elem, bool typeAnalysis)
         {
             
             
@@ -30,9 +30,9 @@ namespace CodeAnalysis
                 // characters.
                 Console.Write("\n  {0,10}, {1,25}, {2,5}, {3,5}",val.type,val.name,val.begin,val.end);
             }
-            // The complexity summary prints only when typeAnal is false; passing true shows the
+            // The complexity summary prints only when typeAnalysis is false; passing true shows the
             // types table alone.
-            if (!typeAnal)
+            if (!typeAnalysis)
             {             
                 Console.Write("\n\n\n Summary of Function Complexity greater than 5");
                 Console.Write("\n ----------------------------\n");
@@ -48,14 +48,14 @@ namespace CodeAnalysis
 
         }
 
-        public void displayRelations(List<TypeRelations> elem)
+        public void displayRelations(List<TypeRelations> relations)
         {
             Console.Write("\n\n\n  Relationship between the Types:");
             Console.Write("\n ----------------------------\n");
             // An empty list prints only the heading, with no rows.
-            if (elem.Count != 0)
+            if (relations.Count != 0)
             {
-                foreach (TypeRelations ele in elem)
+                foreach (TypeRelations ele in relations)
                 {
                     // Each column is left-aligned and padded to 25 characters so rows line up;
                     // longer names push later columns right.
@@ -66,10 +66,10 @@ namespace CodeAnalysis
                 }
             }
         }
-        public void writeToXml(List<TypeRelations> elem, List<Elem> ele)
+        public void writeToXml(List<TypeRelations> relations, List<Elem> elem)
         {
             XMLWriter wr = new XMLWriter();
-            wr.writeTypes(ele,elem);
+            wr.writeTypes(elem,relations);
 
         }
         static void Main(string[] args)
