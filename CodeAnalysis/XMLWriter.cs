@@ -11,7 +11,7 @@ namespace CodeAnalysis
                 /// The path is fixed when the writer is constructed, so a later change of working
                 /// folder does not move the output.
                 /// </summary>
-                private string configPath = System.IO.Path.Combine(System.IO.Directory.GetCurrentDirectory(), 
+                private string outputPath = System.IO.Path.Combine(System.IO.Directory.GetCurrentDirectory(), 
                   @"output.xml");
       
                 /// <summary>
@@ -25,9 +25,9 @@ namespace CodeAnalysis
                 /// Types and relationships go under the same AllTypes root, with all Type entries
                 /// first and then all Relationship entries.
                 /// </summary>
-                public void writeTypes(List<Elem> elem,List<TypeRelations> ele)
+                public void writeTypes(List<Elem> elem,List<TypeRelations> relations)
                 {
-                  Console.Write("Written XML file is at path{0,-5}\n", this.configPath);
+                  Console.Write("Written XML file is at path{0,-5}\n", this.outputPath);
                   xml.Declaration = new System.Xml.Linq.XDeclaration
                     ("1.0", "utf-8", "yes");
       
@@ -37,9 +37,9 @@ namespace CodeAnalysis
                     // file.
                     xml.Add(comment);
 
-                  System.Xml.Linq.XElement AllType = new System.Xml.Linq.XElement
+                  System.Xml.Linq.XElement allTypes = new System.Xml.Linq.XElement
                     ("AllTypes");
-                    xml.Add(AllType);
+                    xml.Add(allTypes);
       
                   // A null list is skipped. If both lists are null, the file still gets an empty
                   // AllTypes element.
@@ -50,7 +50,7 @@ namespace CodeAnalysis
                     {
                       System.Xml.Linq.XElement currentElem = new System.Xml.Linq.XElement
                         ("Type");
-                      AllType.Add(currentElem);
+                      allTypes.Add(currentElem);
                       
                       System.Xml.Linq.XElement type = new System.Xml.Linq.XElement
                         ("Type", output.type);
@@ -70,30 +70,30 @@ namespace CodeAnalysis
                     }
                   }
 
-                  if(ele != null)
+                  if(relations != null)
                   {
-                    foreach (var output in ele)
+                    foreach (var output in relations)
                     {
                       System.Xml.Linq.XElement currentElem = new System.Xml.Linq.XElement
                         ("Relationship");
-                      AllType.Add(currentElem);
+                      allTypes.Add(currentElem);
                       
-                      System.Xml.Linq.XElement type = new System.Xml.Linq.XElement
+                      System.Xml.Linq.XElement class1 = new System.Xml.Linq.XElement
                         ("Class1", output.class1);
-                      currentElem.Add(type);
+                      currentElem.Add(class1);
 
-                      System.Xml.Linq.XElement name = new System.Xml.Linq.XElement
+                      System.Xml.Linq.XElement class2 = new System.Xml.Linq.XElement
                         ("Class2", output.class2);
-                      currentElem.Add(name);
+                      currentElem.Add(class2);
 
-                      System.Xml.Linq.XElement begin = new System.Xml.Linq.XElement
+                      System.Xml.Linq.XElement relation = new System.Xml.Linq.XElement
                         ("Relation", output.relation);
-                      currentElem.Add(begin);
+                      currentElem.Add(relation);
                     }
                   }
 
                   // Save replaces any existing output.xml in that folder.
-                  xml.Save(this.configPath);
+                  xml.Save(this.outputPath);
                 }
 
                 /// <summary>
